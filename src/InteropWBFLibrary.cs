@@ -11,6 +11,13 @@ using System.Runtime.InteropServices;
 
 namespace InteropWBFLibrary
 {
+    [TypeLibType(4160)]
+    [Guid("90EE5E44-0B19-4026-8364-91A46B172CE3")]
+    [ComImport]
+    public interface IWBFController
+    {
+    }
+
     /// <summary>
     /// 4160 is 4096 (FDispatchable) plus 64 (FDual). With no InterfaceType given, the interface
     /// defaults to dual, so vtable calls depend on members keeping this declared order; inserting
@@ -145,5 +152,18 @@ namespace InteropWBFLibrary
         [DispId(2)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void TransactionUpdate([In] int tCode, [In] int tDetail, [In, MarshalAs(UnmanagedType.BStr)] string description);
+    }
+
+    /// <summary>
+    /// Hands each event, with the same values, to the matching delegate when one is set.
+    /// </summary>
+    public sealed class _IWBFControllerEvents_SinkHelper : _IWBFControllerEvents
+    {
+        public _IWBFControllerEvents_TestEventEventHandler m_TestEventDelegate;
+        public _IWBFControllerEvents_TransactionUpdateEventHandler m_TransactionUpdateDelegate;
+
+        public void TestEvent() => m_TestEventDelegate?.Invoke();
+
+        public void TransactionUpdate(int tCode, int tDetail, string description) => m_TransactionUpdateDelegate?.Invoke(tCode, tDetail, description);
     }
 }
