@@ -11,7 +11,7 @@ using System.Runtime.InteropServices;
 
 namespace InteropWBFLibrary
 {
-    [TypeLibType(4160)]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
     [Guid("90EE5E44-0B19-4026-8364-91A46B172CE3")]
     [ComImport]
     public interface IWBFController
@@ -19,11 +19,10 @@ namespace InteropWBFLibrary
     }
 
     /// <summary>
-    /// 4160 is 4096 (FDispatchable) plus 64 (FDual). With no InterfaceType given, the interface
-    /// defaults to dual, so vtable calls depend on members keeping this declared order; inserting
-    /// or reordering one shifts every later slot.
+    /// With no InterfaceType given, the interface defaults to dual, so vtable calls depend on
+    /// members keeping this declared order; inserting or reordering one shifts every later slot.
     /// </summary>
-    [TypeLibType(4160)]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FDual)]
     [Guid("92DE2298-AC1B-4E0E-B219-D5D81A2DC477")]
     [ComImport]
     public interface IWBFController2 : IWBFController
@@ -136,10 +135,10 @@ namespace InteropWBFLibrary
     public delegate void _IWBFControllerEvents_TransactionUpdateEventHandler([In] int tCode, [In] int tDetail, [MarshalAs(UnmanagedType.BStr), In] string description);
 
     /// <summary>
-    /// 4096 is FDispatchable alone. Because InterfaceIsIDispatch routes calls through
-    /// IDispatch::Invoke, DispIds 1 and 2 decide which member is reached, not the member order.
+    /// Because InterfaceIsIDispatch routes calls through IDispatch::Invoke, DispIds 1 and 2
+    /// decide which member is reached, not the member order.
     /// </summary>
-    [TypeLibType(4096)]
+    [TypeLibType(TypeLibTypeFlags.FDispatchable)]
     [ComImport]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [Guid("490B39CF-3F3D-4E3A-A7B0-2BDA146995A1")]
